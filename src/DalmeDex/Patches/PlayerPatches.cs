@@ -1,0 +1,4 @@
+namespace DalmeDex.Patches;
+internal class PlayerPatches
+{
+}
