@@ -1,4 +1,4 @@
-// The host's part, played here as BepInEx inside Lethal Company plays it: loads MobDrops, starts a round
+// The host's part, played here as BepInEx inside Lethal Company plays it: hosts the game, loads MobDrops, starts a round
 // on a level of the scrap named in the first argument, and kills the enemies named in the others.
 using System;
 using System.Collections.Generic;
@@ -10,6 +10,7 @@ public static class Host
 {
     public static void Main(string[] args)
     {
+        NetworkManager.Singleton.StartHost();
         new GameObject().AddComponent<MobDropPlugin>();
         var round = StartRound(Level(args[0].Split(',')));
         for (int i = 1; i < args.Length; i++)

@@ -1,10 +1,34 @@
 // Stand-in for Unity Netcode (Unity.Netcode), the game's networking, which can't be had here: only the members that MobDrops, its example and its tests call.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace Unity.Netcode
 {
-    public class NetworkBehaviour : MonoBehaviour { }
+    // The game's network session: the host starts it as the server, a player who joins starts it as a client.
+    public class NetworkManager
+    {
+        public static NetworkManager Singleton { get; } = new();
+
+        public bool IsServer { get; private set; }
+
+        public bool StartHost()
+        {
+            IsServer = true;
+            return true;
+        }
+
+        public bool StartClient()
+        {
+            IsServer = false;
+            return true;
+        }
+    }
+
+    public class NetworkBehaviour : MonoBehaviour
+    {
+        public bool IsServer => NetworkManager.Singleton.IsServer;
+    }
 
     public class NetworkObject : MonoBehaviour
     {
@@ -14,6 +38,8 @@ namespace Unity.Netcode
 
         public void Spawn(bool destroyWithScene = false)
         {
+            if (!NetworkManager.Singleton.IsServer)
+                throw new InvalidOperationException("Only the server can spawn NetworkObjects");
             NetworkObjectId = (ulong)Spawned.Count + 1;
             Spawned[NetworkObjectId] = this;
         }

@@ -6,6 +6,7 @@ using System.Reflection;
 using BepInEx;
 using DalmeDex;
 using HarmonyLib;
+using Unity.Netcode;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +25,7 @@ public class MobDropTests
 
     static MobDropTests()
     {
+        NetworkManager.Singleton.StartHost();
         LoadOutput = Printed(() => Plugin = new GameObject().AddComponent<MobDropPlugin>());
     }
 
@@ -81,6 +83,15 @@ public class MobDropTests
             Assert.Equal(Quaternion.Euler(drop.itemProperties.restingRotation), drop.transform.rotation);
             Assert.InRange(drop.scrapValue, 75, 249);
         }
+        // A client runs the kill too, but only the server drops: the clients get its drop over the network.
+        NetworkManager.Singleton.StartClient();
+        try
+        {
+            foreach (var enemy in Enemies)
+                Host.Kill(enemy, new Vector3(1, 0, 1));
+        }
+        finally { NetworkManager.Singleton.StartHost(); }
+        Assert.Equal(DropsSoFar.Count, round.receivedScrap.Length);
     }
 
     [Fact]

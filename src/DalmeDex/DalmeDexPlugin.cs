@@ -56,6 +56,7 @@ public class MobDropPlugin : BaseUnityPlugin
         [HarmonyPostfix]
         private static void instantiateDrop(HoarderBugAI __instance)
         {
+            if (!__instance.IsServer) return;
             var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
@@ -77,6 +78,7 @@ public class MobDropPlugin : BaseUnityPlugin
         [HarmonyPostfix]
         private static void instantiateDrop(CentipedeAI __instance)
         {
+            if (!__instance.IsServer) return;
             var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
@@ -98,6 +100,7 @@ public class MobDropPlugin : BaseUnityPlugin
         [HarmonyPostfix]
         private static void instantiateDrop(BaboonBirdAI __instance)
         {
+            if (!__instance.IsServer) return;
             var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
@@ -119,6 +122,7 @@ public class MobDropPlugin : BaseUnityPlugin
         [HarmonyPostfix]
         private static void instantiateDrop(CrawlerAI __instance)
         {
+            if (!__instance.IsServer) return;
             var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
@@ -140,6 +144,7 @@ public class MobDropPlugin : BaseUnityPlugin
         [HarmonyPostfix]
         private static void instantiateDrop(DoublewingAI __instance)
         {
+            if (!__instance.IsServer) return;
             var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
@@ -161,6 +166,7 @@ public class MobDropPlugin : BaseUnityPlugin
         [HarmonyPostfix]
         private static void instantiateDrop(FlowermanAI __instance)
         {
+            if (!__instance.IsServer) return;
             var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
@@ -182,6 +188,7 @@ public class MobDropPlugin : BaseUnityPlugin
         [HarmonyPostfix]
         private static void instantiateDrop(ForestGiantAI __instance)
         {
+            if (!__instance.IsServer) return;
             var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
@@ -203,6 +210,7 @@ public class MobDropPlugin : BaseUnityPlugin
         [HarmonyPostfix]
         private static void instantiateDrop(MouthDogAI __instance)
         {
+            if (!__instance.IsServer) return;
             var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
@@ -224,6 +232,7 @@ public class MobDropPlugin : BaseUnityPlugin
         [HarmonyPostfix]
         private static void instantiateDrop(NutcrackerEnemyAI __instance)
         {
+            if (!__instance.IsServer) return;
             var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
@@ -245,6 +254,7 @@ public class MobDropPlugin : BaseUnityPlugin
         [HarmonyPostfix]
         private static void instantiateDrop(PufferAI __instance)
         {
+            if (!__instance.IsServer) return;
             var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
@@ -266,6 +276,7 @@ public class MobDropPlugin : BaseUnityPlugin
         [HarmonyPostfix]
         private static void instantiateDrop(SandSpiderAI __instance)
         {
+            if (!__instance.IsServer) return;
             var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
