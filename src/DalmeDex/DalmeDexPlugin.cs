@@ -47,7 +47,7 @@ public class MobDropPlugin : BaseUnityPlugin
     private const string MyGUID = "com.DranoTor.MobDrops";
     private const string PluginName = "MobDrops";
     private const string VersionString = "1.3.0";
-    private static List<SpawnableItemWithRarity> sivr;
+    private static List<SpawnableItemWithRarity> spawnableScrap;
 
     [HarmonyPatch(typeof(HoarderBugAI))]
     private class PatchHoarderDrop
@@ -57,7 +57,7 @@ public class MobDropPlugin : BaseUnityPlugin
         private static void instantiateDrop(HoarderBugAI __instance)
         {
             if (!__instance.IsServer) return;
-            var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
+            var newObject = Object.Instantiate(spawnableScrap[Random.Range(0, spawnableScrap.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
             grabobj.transform.rotation = Quaternion.Euler(grabobj.itemProperties.restingRotation);
@@ -79,7 +79,7 @@ public class MobDropPlugin : BaseUnityPlugin
         private static void instantiateDrop(CentipedeAI __instance)
         {
             if (!__instance.IsServer) return;
-            var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
+            var newObject = Object.Instantiate(spawnableScrap[Random.Range(0, spawnableScrap.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
             grabobj.transform.rotation = Quaternion.Euler(grabobj.itemProperties.restingRotation);
@@ -101,7 +101,7 @@ public class MobDropPlugin : BaseUnityPlugin
         private static void instantiateDrop(BaboonBirdAI __instance)
         {
             if (!__instance.IsServer) return;
-            var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
+            var newObject = Object.Instantiate(spawnableScrap[Random.Range(0, spawnableScrap.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
             grabobj.transform.rotation = Quaternion.Euler(grabobj.itemProperties.restingRotation);
@@ -123,7 +123,7 @@ public class MobDropPlugin : BaseUnityPlugin
         private static void instantiateDrop(CrawlerAI __instance)
         {
             if (!__instance.IsServer) return;
-            var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
+            var newObject = Object.Instantiate(spawnableScrap[Random.Range(0, spawnableScrap.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
             grabobj.transform.rotation = Quaternion.Euler(grabobj.itemProperties.restingRotation);
@@ -145,7 +145,7 @@ public class MobDropPlugin : BaseUnityPlugin
         private static void instantiateDrop(DoublewingAI __instance)
         {
             if (!__instance.IsServer) return;
-            var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
+            var newObject = Object.Instantiate(spawnableScrap[Random.Range(0, spawnableScrap.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
             grabobj.transform.rotation = Quaternion.Euler(grabobj.itemProperties.restingRotation);
@@ -167,7 +167,7 @@ public class MobDropPlugin : BaseUnityPlugin
         private static void instantiateDrop(FlowermanAI __instance)
         {
             if (!__instance.IsServer) return;
-            var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
+            var newObject = Object.Instantiate(spawnableScrap[Random.Range(0, spawnableScrap.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
             grabobj.transform.rotation = Quaternion.Euler(grabobj.itemProperties.restingRotation);
@@ -189,7 +189,7 @@ public class MobDropPlugin : BaseUnityPlugin
         private static void instantiateDrop(ForestGiantAI __instance)
         {
             if (!__instance.IsServer) return;
-            var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
+            var newObject = Object.Instantiate(spawnableScrap[Random.Range(0, spawnableScrap.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
             grabobj.transform.rotation = Quaternion.Euler(grabobj.itemProperties.restingRotation);
@@ -211,7 +211,7 @@ public class MobDropPlugin : BaseUnityPlugin
         private static void instantiateDrop(MouthDogAI __instance)
         {
             if (!__instance.IsServer) return;
-            var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
+            var newObject = Object.Instantiate(spawnableScrap[Random.Range(0, spawnableScrap.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
             grabobj.transform.rotation = Quaternion.Euler(grabobj.itemProperties.restingRotation);
@@ -233,7 +233,7 @@ public class MobDropPlugin : BaseUnityPlugin
         private static void instantiateDrop(NutcrackerEnemyAI __instance)
         {
             if (!__instance.IsServer) return;
-            var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
+            var newObject = Object.Instantiate(spawnableScrap[Random.Range(0, spawnableScrap.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
             grabobj.transform.rotation = Quaternion.Euler(grabobj.itemProperties.restingRotation);
@@ -255,7 +255,7 @@ public class MobDropPlugin : BaseUnityPlugin
         private static void instantiateDrop(PufferAI __instance)
         {
             if (!__instance.IsServer) return;
-            var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
+            var newObject = Object.Instantiate(spawnableScrap[Random.Range(0, spawnableScrap.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
             grabobj.transform.rotation = Quaternion.Euler(grabobj.itemProperties.restingRotation);
@@ -277,7 +277,7 @@ public class MobDropPlugin : BaseUnityPlugin
         private static void instantiateDrop(SandSpiderAI __instance)
         {
             if (!__instance.IsServer) return;
-            var newObject = Object.Instantiate(sivr[Random.Range(0, sivr.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
+            var newObject = Object.Instantiate(spawnableScrap[Random.Range(0, spawnableScrap.Count)].spawnableItem.spawnPrefab, __instance.GetComponent<Transform>().position, Quaternion.identity);
             GrabbableObject grabobj = newObject.GetComponent<GrabbableObject>();
             grabobj.fallTime = 0f;
             grabobj.transform.rotation = Quaternion.Euler(grabobj.itemProperties.restingRotation);
@@ -300,7 +300,7 @@ public class MobDropPlugin : BaseUnityPlugin
         [HarmonyPrefix]
         private static void getScrap(ref SelectableLevel ___currentLevel, RoundManager __instance)
         {
-            sivr = ___currentLevel.spawnableScrap;
+            spawnableScrap = ___currentLevel.spawnableScrap;
             RM = __instance;
             Debug.Log("Items loaded!");
         }
