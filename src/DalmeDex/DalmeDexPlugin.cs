@@ -18,7 +18,7 @@ public class MobDropPlugin : BaseUnityPlugin
 
     public static ManualLogSource Log = new ManualLogSource(PluginName);
 
-    private static List<NetworkObjectReference> listOfNWR = new List<NetworkObjectReference>();
+    private static List<NetworkObjectReference> listOfSpawnedScrap = new List<NetworkObjectReference>();
 
     private static List<int> listOfScrapValues = new List<int>();
 
@@ -65,7 +65,7 @@ public class MobDropPlugin : BaseUnityPlugin
             grabobj.SetScrapValue(scrapValue);
             var networkObj = newObject.GetComponent<NetworkObject>();
             networkObj.Spawn(destroyWithScene: false);
-            listOfNWR.Add(networkObj);
+            listOfSpawnedScrap.Add(networkObj);
             listOfScrapValues.Add(scrapValue);
             PatchDrops.syncScrap();
         }
@@ -87,7 +87,7 @@ public class MobDropPlugin : BaseUnityPlugin
             grabobj.SetScrapValue(scrapValue);
             var networkObj = newObject.GetComponent<NetworkObject>();
             networkObj.Spawn(destroyWithScene: false);
-            listOfNWR.Add(networkObj);
+            listOfSpawnedScrap.Add(networkObj);
             listOfScrapValues.Add(scrapValue);
             PatchDrops.syncScrap();
         }
@@ -109,7 +109,7 @@ public class MobDropPlugin : BaseUnityPlugin
             grabobj.SetScrapValue(scrapValue);
             var networkObj = newObject.GetComponent<NetworkObject>();
             networkObj.Spawn(destroyWithScene: false);
-            listOfNWR.Add(networkObj);
+            listOfSpawnedScrap.Add(networkObj);
             listOfScrapValues.Add(scrapValue);
             PatchDrops.syncScrap();
         }
@@ -131,7 +131,7 @@ public class MobDropPlugin : BaseUnityPlugin
             grabobj.SetScrapValue(scrapValue);
             var networkObj = newObject.GetComponent<NetworkObject>();
             networkObj.Spawn(destroyWithScene: false);
-            listOfNWR.Add(networkObj);
+            listOfSpawnedScrap.Add(networkObj);
             listOfScrapValues.Add(scrapValue);
             PatchDrops.syncScrap();
         }
@@ -153,7 +153,7 @@ public class MobDropPlugin : BaseUnityPlugin
             grabobj.SetScrapValue(scrapValue);
             var networkObj = newObject.GetComponent<NetworkObject>();
             networkObj.Spawn(destroyWithScene: false);
-            listOfNWR.Add(networkObj);
+            listOfSpawnedScrap.Add(networkObj);
             listOfScrapValues.Add(scrapValue);
             PatchDrops.syncScrap();
         }
@@ -175,7 +175,7 @@ public class MobDropPlugin : BaseUnityPlugin
             grabobj.SetScrapValue(scrapValue);
             var networkObj = newObject.GetComponent<NetworkObject>();
             networkObj.Spawn(destroyWithScene: false);
-            listOfNWR.Add(networkObj);
+            listOfSpawnedScrap.Add(networkObj);
             listOfScrapValues.Add(scrapValue);
             PatchDrops.syncScrap();
         }
@@ -197,7 +197,7 @@ public class MobDropPlugin : BaseUnityPlugin
             grabobj.SetScrapValue(scrapValue);
             var networkObj = newObject.GetComponent<NetworkObject>();
             networkObj.Spawn(destroyWithScene: false);
-            listOfNWR.Add(networkObj);
+            listOfSpawnedScrap.Add(networkObj);
             listOfScrapValues.Add(scrapValue);
             PatchDrops.syncScrap();
         }
@@ -219,7 +219,7 @@ public class MobDropPlugin : BaseUnityPlugin
             grabobj.SetScrapValue(scrapValue);
             var networkObj = newObject.GetComponent<NetworkObject>();
             networkObj.Spawn(destroyWithScene: false);
-            listOfNWR.Add(networkObj);
+            listOfSpawnedScrap.Add(networkObj);
             listOfScrapValues.Add(scrapValue);
             PatchDrops.syncScrap();
         }
@@ -241,7 +241,7 @@ public class MobDropPlugin : BaseUnityPlugin
             grabobj.SetScrapValue(scrapValue);
             var networkObj = newObject.GetComponent<NetworkObject>();
             networkObj.Spawn(destroyWithScene: false);
-            listOfNWR.Add(networkObj);
+            listOfSpawnedScrap.Add(networkObj);
             listOfScrapValues.Add(scrapValue);
             PatchDrops.syncScrap();
         }
@@ -263,7 +263,7 @@ public class MobDropPlugin : BaseUnityPlugin
             grabobj.SetScrapValue(scrapValue);
             var networkObj = newObject.GetComponent<NetworkObject>();
             networkObj.Spawn(destroyWithScene: false);
-            listOfNWR.Add(networkObj);
+            listOfSpawnedScrap.Add(networkObj);
             listOfScrapValues.Add(scrapValue);
             PatchDrops.syncScrap();
         }
@@ -285,7 +285,7 @@ public class MobDropPlugin : BaseUnityPlugin
             grabobj.SetScrapValue(scrapValue);
             var networkObj = newObject.GetComponent<NetworkObject>();
             networkObj.Spawn(destroyWithScene: false);
-            listOfNWR.Add(networkObj);
+            listOfSpawnedScrap.Add(networkObj);
             listOfScrapValues.Add(scrapValue);
             PatchDrops.syncScrap();
         }
@@ -307,7 +307,7 @@ public class MobDropPlugin : BaseUnityPlugin
 
         public static void syncScrap()
         {
-            RM.SyncScrapValuesClientRpc(listOfNWR.ToArray(), listOfScrapValues.ToArray());
+            RM.SyncScrapValuesClientRpc(listOfSpawnedScrap.ToArray(), listOfScrapValues.ToArray());
         }
     }
 }
