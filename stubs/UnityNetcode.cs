@@ -12,17 +12,9 @@ namespace Unity.Netcode
 
         public bool IsServer { get; private set; }
 
-        public bool StartHost()
-        {
-            IsServer = true;
-            return true;
-        }
+        public void StartHost() => IsServer = true;
 
-        public bool StartClient()
-        {
-            IsServer = false;
-            return true;
-        }
+        public void StartClient() => IsServer = false;
     }
 
     public class NetworkBehaviour : MonoBehaviour
